@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Rock : MonoBehaviour
+{
+	public Transform m_Target;
+
+	Transform _Tranform;
+	float _XOffset;
+
+	void Start ()
+	{
+		_Tranform = transform;
+		_XOffset = m_Target.position.x - _Tranform.position.x;
+	}
+
+	void FixedUpdate ()
+	{
+		_Tranform.position = new Vector3(m_Target.position.x + _XOffset, _Tranform.position.y);
+		_Tranform.localRotation = m_Target.localRotation;
+	}
+}

@@ -27,7 +27,7 @@ public class Bridge2 : MonoBehaviour
 
 	void Update()
 	{
-		if (_ExpTrainPos.position.x > m_Pos.position.x && _ExpTrain.m_State == ExpTrain.State.Common && m_State == State.Start) {
+		if (_ExpTrainPos.position.x > m_Pos.position.x && _ExpTrain.m_State == ExpTrain.State.InPlayerControl && m_State == State.Start) {
 			m_State = State.Anim;
 			_ExpTrain.Stop(false);
 			var dur = 2.0f;

@@ -30,7 +30,7 @@ public class Bridge3 : MonoBehaviour
 
 	void Update()
 	{
-		if (_ExpTrainPos.position.x > m_Pos.position.x && _ExpTrain.m_State == ExpTrain.State.Common && _State == State.Start) {
+		if (_ExpTrainPos.position.x > m_Pos.position.x && _ExpTrain.m_State == ExpTrain.State.InPlayerControl && _State == State.Start) {
 			App.Mgr.MgrAudio.Play(gameObject, "bridge_updown", false, 1.0f);
 			_State = State.Anim;
 			_ExpTrain.Stop(false);
@@ -52,7 +52,7 @@ public class Bridge3 : MonoBehaviour
 				_ExpTrain.EndStop();
 			}, dur);
 		}
-		else if (_ExpTrainPos.position.x < m_Pos.position.x - 0.1f && _ExpTrain.m_State == ExpTrain.State.Common && _State == State.End) {
+		else if (_ExpTrainPos.position.x < m_Pos.position.x - 0.1f && _ExpTrain.m_State == ExpTrain.State.InPlayerControl && _State == State.End) {
 			App.Mgr.MgrAudio.Play(gameObject, "bridge_updown", false, 1.0f);
 			_State = State.Anim;
 			_ExpTrain.Stop(false);

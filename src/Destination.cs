@@ -8,7 +8,7 @@ public class Destination : MonoBehaviour {
         if (other.gameObject.tag == "ExpTrain")
         {
             ExpTrain train=(App.Mgr.MgrScene as MS_Expresience).m_ExpTrain;
-            if (train.m_State == ExpTrain.State.Forward)
+            if (train.m_State == ExpTrain.State.InPlayerControl)
             {
                 train.Arrived();
                 App.Mgr.MgrData.m_LoadingLevelName = "Title";

@@ -29,7 +29,7 @@ public class PlotCrane : Plot
     {
         if (isDown)
         {
-            if (m_PlotState == State.OutPlot)
+            if (m_PlotState == State.Wait)
             {
                 Enter(null);
                 TweenScale.Begin(gameObject, 1f, new Vector3(0.4f, 0.4f));
@@ -143,7 +143,7 @@ public class PlotCrane : Plot
     {
         if (Vector3.Distance(_TrainCenterPos.position, transform.position) > 1.8f)
         {
-            if (m_PlotState == State.OutPlot)
+            if (m_PlotState == State.Wait)
             {
                 _ColliderNum = 0;
             }

@@ -33,7 +33,7 @@ public class PlotPlane : Plot
 
 	void OnPress(bool isDown)
 	{
-		if (isDown && m_PlotState == State.Waitting) {
+		if (isDown && m_PlotState == State.Wait) {
 			_Audio = App.Mgr.MgrAudio.Play(gameObject, "helicopters_loop", true, 1.0f);
 			_SpriteAnim.m_DefaultDelta = 0.03f;
 			_SpriteAnim.FixDeltas();

@@ -1,0 +1,4 @@
+public enum ResourceRoot {
+	AudioRoot = 0,
+	TrainRoot = 1,
+}

@@ -55,7 +55,7 @@ public static class Scenes
 			view._English = Boot.Make("English", go);
 			view._ChinesePrice = Boot.Make("Price", view._Chinese, typeof(UILabel)).GetComponent<UILabel>();
 			view._EnglishPrice = Boot.Make("Price", view._English, typeof(UILabel)).GetComponent<UILabel>();
-			view._Restores = new[] { view._Restore };
+			view._Restores = new[] { Boot.Make("RestoreWord", view._Restore) };
 			view._Laters = new[] { Boot.Make("Later", go) };
 			return go;
 		});

@@ -12,7 +12,7 @@ public class UnlockTests : GameTest
 {
 	/// <summary>
 	/// Starts a run of the program for the build in a scene with the UI root, a MgrScene and what
-	/// build adds. The restore button keeps a word of its own to hide, as Restore doubles as Later.
+	/// build adds.
 	/// </summary>
 	void Launch(ExportType type, Action build = null)
 	{
@@ -22,8 +22,6 @@ public class UnlockTests : GameTest
 		Boot.AppPrefab(type);
 		Scenes.Loading();
 		Scenes.Locks();
-		UnlockView prefab = ((GameObject)Resources.Load("Lock/UnlockView")).GetComponent<UnlockView>();
-		prefab._Restores = new[] { Host.Prefab(null, () => Boot.Make("RestoreWord", prefab._Restore)) };
 		Host.Scene("Menu", () =>
 		{
 			Scenes.UIRoot();

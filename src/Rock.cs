@@ -10,7 +10,7 @@ public class Rock : MonoBehaviour
 	void Start ()
 	{
 		_Tranform = transform;
-		_XOffset = m_Target.position.x - _Tranform.position.x;
+		_XOffset = _Tranform.position.x - m_Target.position.x;
 	}
 
 	void FixedUpdate ()

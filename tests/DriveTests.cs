@@ -217,6 +217,29 @@ public class DriveTests : GameTest
 	}
 
 	[Fact]
+	public void BackingOverAPageBoundaryBringsThePageBackAndItsCPSLSetsTheSmokeQueue()
+	{
+		E.Register(ExportType.GooglePaid, pages =>
+		{
+			pages[0].transform.localPosition = new Vector3(-900, 0, 0);
+			pages[1].transform.localPosition = new Vector3(-850, 0, 0);
+			Boot.Make("Tunnel", pages[0], typeof(CPSL)).GetComponent<CPSL>().PSRQ = 3200;
+		});
+		E.Load();
+		Assert.Equal(1, E.Ms.m_CurrentPage);
+		E.Hold();
+		Assert.True(Host.RunUntil(() => E.Ms.m_CurrentPage == 2, 3));
+		Assert.False(E.Ms.m_Pages[0].activeSelf);
+		Host.FingerUp(0, Vector2.zero);
+		Host.Run(1.5f);
+		E.Hold(-100);
+		Assert.True(Host.RunUntil(() => E.Ms.m_CurrentPage == 1, 3));
+		Assert.True(E.Ms.m_Pages[0].activeSelf && !E.Ms.m_Pages[2].activeSelf);
+		Assert.Equal(3200, E.Train.m_Smokes[0].renderer.material.renderQueue);
+		Assert.Equal(3201, E.Train.m_FireStars[0].renderer.material.renderQueue);
+	}
+
+	[Fact]
 	public void FreeBuildLockedExperienceTakesControlWithTheUnlockViewUntilAPurchase()
 	{
 		E.Register(ExportType.GoogleFree);

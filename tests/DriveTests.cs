@@ -167,6 +167,7 @@ public class DriveTests : GameTest
 		Assert.Equal(new[] { "c2", "c0", "c1" }, new[] { train.m_Parts.m_Coach0, train.m_Parts.m_Coach1, train.m_Parts.m_Coach2 }
 			.Select(c => c.m_CoachRock.GetComponentInChildren<UISprite>().spriteName));
 		Assert.NotNull(cam.FindChild("BG(Clone)"));
+		Assert.Equal(-125, train.m_Parts.m_Hinge0.transform.localPosition.x, 3);
 		Assert.Equal(new[] { true, false, false }, E.Ms.m_Pages.Select(p => p.activeSelf));
 		Assert.True(Logged("sound: forest_loop (loop) on MS") > 0);
 		AudioSource engine = train.GetComponent<AudioSource>();

@@ -39,7 +39,7 @@ public abstract class UITweener : MonoBehaviour
 		OnUpdate(f, isFinished);
 	}
 
-	protected void Finish()
+	void Finish()
 	{
 		Sample(1f, true);
 		enabled = false;
@@ -60,7 +60,8 @@ public abstract class UITweener : MonoBehaviour
 		enabled = true;
 	}
 
-	protected static T Begin<T>(GameObject go, float duration) where T : UITweener
+	/// <summary>Starts the object's tween of that kind (made when missing) after setFromTo gives its ends.</summary>
+	protected static T Begin<T>(GameObject go, float duration, System.Action<T> setFromTo) where T : UITweener
 	{
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();
@@ -69,6 +70,8 @@ public abstract class UITweener : MonoBehaviour
 		comp.mFactor = 0f;
 		comp.mDirection = 1f;
 		comp.enabled = true;
+		setFromTo(comp);
+		if (duration <= 0f) comp.Finish();
 		return comp;
 	}
 }
@@ -81,11 +84,7 @@ public class TweenPosition : UITweener
 
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
-		TweenPosition comp = Begin<TweenPosition>(go, duration);
-		comp.from = go.transform.localPosition;
-		comp.to = pos;
-		if (duration <= 0f) comp.Finish();
-		return comp;
+		return Begin<TweenPosition>(go, duration, t => { t.from = go.transform.localPosition; t.to = pos; });
 	}
 }
 
@@ -97,11 +96,7 @@ public class TweenScale : UITweener
 
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
-		comp.from = go.transform.localScale;
-		comp.to = scale;
-		if (duration <= 0f) comp.Finish();
-		return comp;
+		return Begin<TweenScale>(go, duration, t => { t.from = go.transform.localScale; t.to = scale; });
 	}
 }
 
@@ -117,12 +112,8 @@ public class TweenAlpha : UITweener
 
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
 	{
-		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
 		UIWidget widget = go.GetComponent<UIWidget>();
-		comp.from = widget != null ? widget.alpha : 1f;
-		comp.to = alpha;
-		if (duration <= 0f) comp.Finish();
-		return comp;
+		return Begin<TweenAlpha>(go, duration, t => { t.from = widget != null ? widget.alpha : 1f; t.to = alpha; });
 	}
 }
 
@@ -134,11 +125,7 @@ public class TweenRotation : UITweener
 
 	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
 	{
-		TweenRotation comp = Begin<TweenRotation>(go, duration);
-		comp.mFrom = go.transform.localRotation;
-		comp.mTo = rot;
-		if (duration <= 0f) comp.Finish();
-		return comp;
+		return Begin<TweenRotation>(go, duration, t => { t.mFrom = go.transform.localRotation; t.mTo = rot; });
 	}
 }
 
@@ -150,10 +137,6 @@ public class TweenOrthoSize : UITweener
 
 	public static TweenOrthoSize Begin(GameObject go, float duration, float to)
 	{
-		TweenOrthoSize comp = Begin<TweenOrthoSize>(go, duration);
-		comp.from = go.GetComponent<Camera>().orthographicSize;
-		comp.to = to;
-		if (duration <= 0f) comp.Finish();
-		return comp;
+		return Begin<TweenOrthoSize>(go, duration, t => { t.from = go.GetComponent<Camera>().orthographicSize; t.to = to; });
 	}
 }

@@ -74,8 +74,6 @@ namespace Spine
 			curves = new float[System.Math.Max(0, frameCount - 1) * 5];
 		}
 
-		public void SetLinear(int frameIndex) { curves[frameIndex * 5] = LINEAR; }
-
 		public void SetStepped(int frameIndex) { curves[frameIndex * 5] = STEPPED; }
 
 		/// <summary>A Bezier from (0, 0) to (1, 1) through the control points (cx1, cy1) and (cx2, cy2).</summary>

@@ -111,13 +111,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
-		public T[] GetComponents<T>() where T : Component
-		{
-			List<T> found = new List<T>();
-			Collect(found, false, true);
-			return found.ToArray();
-		}
-
 		public T GetComponentInChildren<T>() where T : Component
 		{
 			T[] found = GetComponentsInChildren<T>();
@@ -127,18 +120,17 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component
 		{
 			List<T> found = new List<T>();
-			Collect(found, includeInactive, false);
+			Collect(found, includeInactive);
 			return found.ToArray();
 		}
 
-		void Collect<T>(List<T> found, bool includeInactive, bool selfOnly)
+		void Collect<T>(List<T> found, bool includeInactive)
 		{
-			if (!selfOnly && !includeInactive && !activeInHierarchy) return;
+			if (!includeInactive && !activeInHierarchy) return;
 			foreach (Component c in m_Components)
 				if (c is T) found.Add((T)(object)c);
-			if (selfOnly) return;
 			foreach (Transform child in transform.m_Children.ToArray())
-				child.gameObject.Collect(found, includeInactive, false);
+				child.gameObject.Collect(found, includeInactive);
 		}
 
 		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, false); }

@@ -1,14 +1,13 @@
 // Stand-in for UnityEngine.Transform (the Unity engine): local and world position, rotation and
 // scale through the hierarchy. Rotation and scale combine as Unity's do for the 2D scenes here; world
 // scale is the product of the local scales.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum Space { World, Self }
 
-	public sealed class Transform : Component, IEnumerable
+	public sealed class Transform : Component
 	{
 		[SerializeField] Vector3 m_LocalPosition;
 		[SerializeField] Quaternion m_LocalRotation = Quaternion.identity;
@@ -54,9 +53,7 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
 		public Transform FindChild(string name)
 		{

@@ -35,6 +35,9 @@ public static class Program
 		AudioSource music = title.GetComponent<AudioSource>();
 		Console.WriteLine("Title's Init: " + music.clip.name + " playing " + music.isPlaying + "; background layers at x "
 			+ string.Join(", ", Object.FindObjectsOfType<MoveItem>().Select(m => m.transform.localPosition.x.ToString("F1"))));
+		AdButton ad = Object.FindObjectOfType<AdButton>();
+		Console.WriteLine(ad == null ? "ad button: gone (no network; set WWW_SERVER to the ad server stand-in)"
+			: "ad button: " + ad._Button.GetComponent<UITexture>().width + " x " + ad._Button.GetComponent<UITexture>().height);
 		Console.WriteLine("logo objects left: " + (Object.FindObjectsOfType<MS_Logo>().Length + Object.FindObjectsOfType<LogoTrain>().Length));
 		Console.WriteLine("Apps: " + Object.FindObjectsOfType<App>().Length + ", exceptions: " + Host.Log.Count(l => l.StartsWith("exception")));
 		return ok ? 0 : 1;

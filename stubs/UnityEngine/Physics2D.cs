@@ -136,12 +136,13 @@ namespace UnityEngine
 				rb.m_Force = Vector2.zero;
 			}
 			List<Collider2D> cols = Live();
+			Rigidbody2D[] bodies = cols.ConvertAll(c => c.attachedRigidbody).ToArray();
 			Dictionary<KeyValuePair<Collider2D, Collider2D>, bool> now = new Dictionary<KeyValuePair<Collider2D, Collider2D>, bool>();
 			for (int i = 0; i < cols.Count; i++)
 				for (int j = i + 1; j < cols.Count; j++)
 				{
 					Collider2D a = cols[i], b = cols[j];
-					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody2D ra = bodies[i], rb = bodies[j];
 					if ((ra == null && rb == null) || ra == rb || s_IgnoredPairs.Contains(Pair(a, b))
 						|| s_IgnoredLayers.Contains(a.gameObject.layer * 32L + b.gameObject.layer) || !Overlap(a, b)) continue;
 					KeyValuePair<Collider2D, Collider2D> key = Pair(a, b);

@@ -8,7 +8,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The scene "E_Forest": a UI root (2/768) with the main camera (CameraFollow, CameraScale, the lever
 /// Complete), three pages 2048 px apart, the train root and MS_Expresience; and the train prefab
-/// "Train/Car Train", whose coaches hang on the head (the stand-in has no joints).
+/// "Train/Car Train", whose coaches hang on the head (the stand-in's joints don't swing) and whose head's
+/// drag brings the train to rest about 120 px after its force is gone.
 /// </summary>
 internal static class E
 {
@@ -66,7 +67,8 @@ internal static class E
 			ExpTrain train = go.GetComponent<ExpTrain>();
 			GameObject head = Box(Boot.Make("Head", go, new Vector3(300, 0, 0), typeof(Rigidbody2D)), 200, 100, false);
 			head.tag = "ExpTrain";
-			head.rigidbody2D.mass = 300000;
+			head.rigidbody2D.mass = 25000;
+			head.rigidbody2D.drag = 5;
 			Boot.Make("Wheel", head, typeof(Wheel));
 			Boot.Make("Driver", go, new Vector3(250, 30, 0), typeof(Rock)).GetComponent<Rock>().m_Target = head.transform;
 			train.m_RightPos = Boot.Make("Right", head, new Vector3(100, 0, 0)).transform;
@@ -186,16 +188,23 @@ public class DriveTests : GameTest
 		Assert.InRange(train.m_Speed, 0.1f, 1.5f);
 		Assert.Equal(8, train.m_Smokes[0].emissionRate);
 		Assert.Equal(1.4f - 0.3f * train.m_Speed, engine.pitch, 4);
-		Assert.InRange(cam.localPosition.x - E.Head.localPosition.x / 2, -5, 5);
+		Assert.InRange(cam.localPosition.x - E.Head.localPosition.x / 2, -8, 8);
 
+		Assert.True(train.m_Speed > 0.5f && train.m_Force > 20000);
+		x = E.Head.position.x;
 		E.Hold(-100);
 		Assert.True(Logged("sound: brake-squeel on FireStar") > 0 && Logged("sound: brakes-air on DownSmoke") > 0);
 		Host.Step();
 		Assert.True(train.m_FireStars[0].isPlaying && train.m_DownSmoke.isPlaying);
+		Assert.True(Host.RunUntil(() => E.Head.rigidbody2D.isKinematic, 1));
+		Assert.InRange(E.Head.position.x - x, 0, 150 * E.Px);
 		x = E.Head.position.x;
 		Host.Run(0.6f);
 		Assert.Equal(x, E.Head.position.x);
 		Assert.True(train.m_FireStars[0].isStopped);
+		Assert.Equal(0, train.m_Speed);
+		Assert.Equal(3, train.m_Smokes[0].emissionRate);
+		Assert.Equal(0, engine.pitch);
 
 		E.Hold();
 		Assert.True(Host.RunUntil(() => E.Ms.m_Pages[1].activeSelf, 5));

@@ -29,6 +29,7 @@ public class PlotTests : GameTest
 		Host.FingerUp(0, Vector2.zero);
 		Host.Run(2.05f);
 		Zoomed(plot);
+		Assert.True(E.Train.m_RightPos.position.x < plot.transform.position.x);
 	}
 
 	static void Zoomed(Plot plot)
@@ -179,7 +180,7 @@ public class PlotTests : GameTest
 	public void TouchedPlaneFollowsTouchesAndCarriesAirportBoxes()
 	{
 		PlotPlane plane = null;
-		AirportBox hold = null, crate = null;
+		AirportBox hold = null, crate = null, crate2 = null;
 		E.Register(ExportType.GooglePaid, pages =>
 		{
 			GameObject go = E.Box(Boot.Anim("Plane", pages[0], E.Atlas, "f").gameObject, 200, 100, false);
@@ -188,11 +189,13 @@ public class PlotTests : GameTest
 			go.AddComponent<TweenPosition>().enabled = false;
 			plane = go.AddComponent<PlotPlane>();
 			plane.m_CameraCenter = pages[0].transform;
-			plane.m_RopeHJ2D = Boot.Make("Rope", go, typeof(HingeJoint2D)).GetComponent<HingeJoint2D>();
+			plane.m_RopeHJ2D = Boot.Make("Rope", go, new Vector3(0, -90, 0), typeof(HingeJoint2D)).GetComponent<HingeJoint2D>();
+			plane.m_RopeHJ2D.connectedAnchor = new Vector2(0, 60);
 			hold = E.Box(Boot.Make("Hold", go, new Vector3(0, -150, 0), typeof(Rigidbody2D), typeof(AirportBox)), 50, 50).GetComponent<AirportBox>();
 			crate = E.Box(Boot.Make("Crate", pages[0], new Vector3(900, -300, 0), typeof(Rigidbody2D), typeof(AirportBox)), 50, 50, false).GetComponent<AirportBox>();
+			crate2 = E.Box(Boot.Make("Crate2", pages[0], new Vector3(1300, -300, 0), typeof(Rigidbody2D), typeof(AirportBox)), 50, 50, false).GetComponent<AirportBox>();
 			hold.m_State = AirportBox.State.InPlane;
-			hold.m_Plane = crate.m_Plane = plane;
+			hold.m_Plane = crate.m_Plane = crate2.m_Plane = plane;
 			plane.m_RopeHJ2D.connectedBody = hold.rigidbody2D;
 		});
 		E.Load();
@@ -207,6 +210,9 @@ public class PlotTests : GameTest
 		Assert.True(Host.RunUntil(() => crate.m_State == AirportBox.State.InPlane, 6));
 		Assert.Same(crate.rigidbody2D, plane.m_RopeHJ2D.connectedBody);
 		Assert.Equal(AirportBox.State.InGround, hold.m_State);
+		Assert.True(Host.RunUntil(() => plane.transform.localPosition == new Vector3(-254, 300, 0), 5));
+		Host.Step();
+		Assert.InRange(Vector3.Distance(new Vector3(-254, 150, 0), crate.transform.localPosition), 0, 0.01f);
 
 		Host.Send(crate.gameObject, "OnPress", true);
 		Assert.Equal(AirportBox.State.InGround, crate.m_State);
@@ -214,6 +220,18 @@ public class PlotTests : GameTest
 		Host.Run(1.05f);
 		Assert.Equal(AirportBox.State.InPlane, hold.m_State);
 		Assert.False(plane.GetComponent<TweenPosition>().enabled);
+
+		Host.FingerDown(0, E.Screen(crate2.transform.position + new Vector3(0, 150 * E.Px)));
+		Host.FingerUp(0, Vector2.zero);
+		Assert.True(Host.RunUntil(() => crate2.m_State == AirportBox.State.InPlane, 7));
+		Vector3 hung = plane.m_RopeHJ2D.transform.localPosition + plane.transform.localPosition - new Vector3(0, 60, 0);
+		Host.Step();
+		Assert.InRange(Vector3.Distance(new Vector3(-254, 150, 0), crate.transform.localPosition), 0, 0.01f);
+		Assert.InRange(Vector3.Distance(hung, crate2.transform.localPosition), 0, 0.01f);
+		Host.Send(crate2.gameObject, "OnPress", true);
+		Host.Run(1.05f);
+		Assert.Same(hold.rigidbody2D, plane.m_RopeHJ2D.connectedBody);
+		Assert.InRange(Vector3.Distance(hung, crate2.transform.localPosition), 0, 0.01f);
 		HandedBack();
 	}
 }

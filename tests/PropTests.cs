@@ -113,7 +113,7 @@ public class PropTests : GameTest
 			WashCar wash = E.Box(Make<WashCar>("WashCar", p, 800).gameObject).GetComponent<WashCar>();
 			wash.Front = E.Anim<SpriteAnimation>("Front", wash.gameObject, 0);
 			wash.Back = E.Anim<SpriteAnimation>("Back", wash.gameObject, 0);
-			ColorBar bar = E.Box(Make<ColorBar>("ColorBar", p, 950).gameObject).GetComponent<ColorBar>();
+			ColorBar bar = E.Box(Make<ColorBar>("ColorBar", p, 1500).gameObject).GetComponent<ColorBar>();
 			bar.m_PS = Make<ParticleSystem>("Fireworks", bar.gameObject);
 			E.Sprite("Spark", bar.m_PS.gameObject, 0, "f0", typeof(Rigidbody2D), typeof(ColorBarItem));
 			E.Box(Boot.Make("Ball", p, new Vector3(1100, 0, 0), typeof(Rigidbody2D), typeof(SmallBall)), 100, 600, false).GetComponent<SmallBall>().m_AudioName = "ball";
@@ -138,7 +138,9 @@ public class PropTests : GameTest
 		Assert.True(Find<Mouse>().m_IsPlaying && !Find<SnowBall>().collider2D.enabled);
 		Assert.True(Host.RunUntil(() => train.m_SpeedRate == 0.3f, 2));
 		Assert.True(wash.Front.m_IsPlaying && wash.GetComponent<AudioSource>().isPlaying);
-		Assert.True(Host.RunUntil(() => train.m_SpeedRate == 1, 4));
+		Host.Run(1);
+		Assert.InRange(train.m_Speed, 0.3f, 0.5f);
+		Assert.True(Host.RunUntil(() => train.m_SpeedRate == 1, 8));
 		Assert.False(wash.Front.m_IsPlaying || wash.GetComponent<AudioSource>().isPlaying);
 		Assert.Equal("Default_Front", wash.Front.GetComponent<UISprite>().spriteName);
 		Assert.True(bar.m_PS.isPlaying);
@@ -186,24 +188,49 @@ public class PropTests : GameTest
 		Bridge2 b2 = Find<Bridge2>();
 		Assert.True(Host.RunUntil(() => E.Train.m_State == ExpTrain.State.LostControl, 3));
 		Assert.True(Logged("sound: brake-squeel") > 0);
-		Host.Run(2.05f);
+		float x = AtRestPast(b2.m_Pos, 1);
+		Assert.True(Host.RunUntil(() => E.Train.m_State == ExpTrain.State.InPlayerControl, 2));
+		Assert.InRange(E.Train.m_RightPos.position.x - x, 0, 2 * E.Px);
+		Host.Step();
 		Assert.True(Logged("sound: bridge_down on Bridge2") > 0);
 		Assert.Equal(b2.m_EndQua, b2.m_Root.transform.localRotation);
-		Assert.Equal(ExpTrain.State.InPlayerControl, E.Train.m_State);
 		Assert.Equal(ExpTrain.DriveState.Forward, E.Train.m_DriveState);
 
 		Bridge3 b3 = Find<Bridge3>();
-		Assert.True(Host.RunUntil(() => Logged("sound: bridge_updown on Bridge3") > 0, 3));
+		Assert.True(Host.RunUntil(() => Logged("sound: bridge_updown on Bridge3") > 0, 5));
 		Assert.Equal(ExpTrain.State.LostControl, E.Train.m_State);
 		Host.FingerUp(0, Vector2.zero);
 		Host.Run(0.2f);
 		Assert.Same(b3.m_Root.transform, E.Train.transform.parent);
-		Host.Run(2.9f);
+		x = AtRestPast(b3.m_Pos, 1);
+		Host.Run(1.9f);
 		Assert.Equal(200, b3.m_Root.transform.localPosition.y);
 		Assert.Equal(200, E.Ms.m_Camera.m_TargetOffset.y);
 		Assert.Same(E.Ms.m_TrainRoot.transform, E.Train.transform.parent);
 		Assert.True(E.Head.position.y > 180 * E.Px);
 		Assert.Equal(ExpTrain.State.InPlayerControl, E.Train.m_State);
+		Assert.InRange(E.Train.m_RightPos.position.x - x, -2 * E.Px, 2 * E.Px);
+
+		E.Hold(-100);
+		Assert.True(Host.RunUntil(() => E.Train.m_State == ExpTrain.State.LostControl, 3));
+		Host.FingerUp(0, Vector2.zero);
+		x = AtRestPast(b3.m_Pos, -1);
+		Host.Run(2.05f);
+		Assert.Equal(0, b3.m_Root.transform.localPosition.y);
+		Assert.True(E.Head.position.y < 20 * E.Px);
+		Assert.Equal(ExpTrain.State.InPlayerControl, E.Train.m_State);
+		Assert.InRange(E.Train.m_RightPos.position.x - x, -2 * E.Px, 2 * E.Px);
+	}
+
+	/// <summary>Waits a second for the stopped train to come to rest, with its front at most 150 px past the bridge's mark in the direction.</summary>
+	static float AtRestPast(Transform mark, int direction)
+	{
+		Host.Run(1);
+		float x = E.Train.m_RightPos.position.x;
+		Host.Step();
+		Assert.InRange(E.Train.m_RightPos.position.x - x, -E.Px / 10, E.Px / 10);
+		Assert.InRange((x - mark.position.x) * direction, 0, 150 * E.Px);
+		return x;
 	}
 
 	[Fact]

@@ -1,7 +1,10 @@
 // Stand-in for the Unity engine's 2D physics, kept plain: a Rigidbody2D that is not kinematic moves
-// its transform by its velocity and forces change that velocity by force / mass each second; no
-// gravity, joints or collision response. Overlapping box colliders (one of them with a Rigidbody2D on
-// itself or a parent) send OnTriggerEnter2D/Stay/Exit or OnCollisionEnter2D/Stay/Exit.
+// its transform by its velocity, forces change that velocity by force / mass each second and its
+// linear drag slows it as Box2D does (v *= 1 / (1 + dt * drag)); a kinematic body stands, with no
+// velocity. A HingeJoint2D places its connectedBody so that the body's connectedAnchor lies on the
+// joint, with no swing, limits or motor. No gravity or collision response. Overlapping box colliders
+// (one of them with a Rigidbody2D on itself or a parent) send OnTriggerEnter2D/Stay/Exit or
+// OnCollisionEnter2D/Stay/Exit.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,6 +16,7 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public bool isKinematic;
 		public float mass = 1f;
+		public float drag;
 		public Vector2 centerOfMass;
 		public RigidbodySleepMode2D sleepMode = RigidbodySleepMode2D.StartAwake;
 		internal Vector2 m_Force;
@@ -128,13 +132,20 @@ namespace UnityEngine
 			foreach (Rigidbody2D rb in Engine.FindAll<Rigidbody2D>())
 			{
 				if (!rb.gameObject.m_Live) continue;
-				if (!rb.isKinematic)
+				if (rb.isKinematic) rb.velocity = Vector2.zero;
+				else
 				{
-					rb.velocity += rb.m_Force * (Step / rb.mass);
+					rb.velocity = (rb.velocity + rb.m_Force * (Step / rb.mass)) * (1 / (1 + Step * rb.drag));
 					rb.transform.position += (Vector3)(rb.velocity * Step);
 				}
 				rb.m_Force = Vector2.zero;
 			}
+			foreach (HingeJoint2D joint in Engine.FindAll<HingeJoint2D>())
+				if (joint.enabled && joint.gameObject.m_Live && joint.connectedBody != null)
+				{
+					Transform body = joint.connectedBody.transform;
+					body.position += joint.transform.position - body.TransformPoint(joint.connectedAnchor);
+				}
 			List<Collider2D> cols = Live();
 			Rigidbody2D[] bodies = cols.ConvertAll(c => c.attachedRigidbody).ToArray();
 			Dictionary<KeyValuePair<Collider2D, Collider2D>, bool> now = new Dictionary<KeyValuePair<Collider2D, Collider2D>, bool>();

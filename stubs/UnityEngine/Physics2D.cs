@@ -110,7 +110,7 @@ namespace UnityEngine
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
 		{
-			foreach (Collider2D c in Live())
+			foreach (Collider2D c in Live<Collider2D>())
 			{
 				Vector2 min, max;
 				if (c.Bounds(out min, out max) && origin.x >= min.x && origin.x <= max.x && origin.y >= min.y && origin.y <= max.y)
@@ -119,10 +119,10 @@ namespace UnityEngine
 			return new RaycastHit2D();
 		}
 
-		static List<Collider2D> Live()
+		static List<T> Live<T>() where T : Behaviour
 		{
-			List<Collider2D> live = new List<Collider2D>();
-			foreach (Collider2D c in Engine.FindAll<Collider2D>())
+			List<T> live = new List<T>();
+			foreach (T c in Engine.FindAll<T>())
 				if (c.enabled && c.gameObject.m_Live) live.Add(c);
 			return live;
 		}
@@ -140,13 +140,13 @@ namespace UnityEngine
 				}
 				rb.m_Force = Vector2.zero;
 			}
-			foreach (HingeJoint2D joint in Engine.FindAll<HingeJoint2D>())
-				if (joint.enabled && joint.gameObject.m_Live && joint.connectedBody != null)
+			foreach (HingeJoint2D joint in Live<HingeJoint2D>())
+				if (joint.connectedBody != null)
 				{
 					Transform body = joint.connectedBody.transform;
 					body.position += joint.transform.position - body.TransformPoint(joint.connectedAnchor);
 				}
-			List<Collider2D> cols = Live();
+			List<Collider2D> cols = Live<Collider2D>();
 			Rigidbody2D[] bodies = cols.ConvertAll(c => c.attachedRigidbody).ToArray();
 			Dictionary<KeyValuePair<Collider2D, Collider2D>, bool> now = new Dictionary<KeyValuePair<Collider2D, Collider2D>, bool>();
 			for (int i = 0; i < cols.Count; i++)

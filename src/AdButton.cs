@@ -22,6 +22,9 @@ public class AdButton : MonoBehaviour {
         yield return www;
         if (string.IsNullOrEmpty(www.error)) {
           AdView.Message = JsonMapper.ToObject<AdMessage>(www.text);
+        } else {
+          Destroy(gameObject);
+          yield break;
         }
       }
 
@@ -29,7 +32,7 @@ public class AdButton : MonoBehaviour {
         switch (App.Mgr._ExportType) {
           case ExportType.ApplePay:
           if (App.Mgr._AppID == AdView.Message.AppleList[0]) {
-            appID = AdView.Message.AppleList[1];
+            appID = AdView.Message.AppleList.Count > 1 ? AdView.Message.AppleList[1] : 0;
           } else {
             appID = AdView.Message.AppleList[0];
           }
@@ -37,7 +40,7 @@ public class AdButton : MonoBehaviour {
           case ExportType.AmazonFree:
           case ExportType.AmazonPaid:
           if (App.Mgr._AppID == AdView.Message.AmazonList[0]) {
-            appID = AdView.Message.AmazonList[1];
+            appID = AdView.Message.AmazonList.Count > 1 ? AdView.Message.AmazonList[1] : 0;
           } else {
             appID = AdView.Message.AmazonList[0];
           }
@@ -45,7 +48,7 @@ public class AdButton : MonoBehaviour {
           case ExportType.GoogleFree:
           case ExportType.GooglePaid:
           if (App.Mgr._AppID == AdView.Message.GoogleList[0]) {
-            appID = AdView.Message.GoogleList[1];
+            appID = AdView.Message.GoogleList.Count > 1 ? AdView.Message.GoogleList[1] : 0;
           } else {
             appID = AdView.Message.GoogleList[0];
           }
@@ -53,7 +56,7 @@ public class AdButton : MonoBehaviour {
           case ExportType.HuaWeiFree:
           case ExportType.HuaWeiPaid:
           if (App.Mgr._AppID == AdView.Message.HuaWeiList[0]) {
-            appID = AdView.Message.HuaWeiList[1];
+            appID = AdView.Message.HuaWeiList.Count > 1 ? AdView.Message.HuaWeiList[1] : 0;
           } else {
             appID = AdView.Message.HuaWeiList[0];
           }
@@ -97,7 +100,8 @@ public class AdButton : MonoBehaviour {
             appIDs.Remove(appIDs[i]);
           }
         }
-        if (AdView._MaxNum != 0) {
+        AdView.RandomList = new List<int>();
+        if (AdView._MaxNum != 0 && appIDs.Count > 0) {
           while (appIDs.Count > AdView._MaxNum) {
             appIDs.RemoveAt(Random.Range(0, appIDs.Count));
           }

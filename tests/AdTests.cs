@@ -22,6 +22,24 @@ public class AdTests : GameTest
 		return AdServer.Start(port, folder ?? AppContext.BaseDirectory);
 	}
 
+	readonly string m_Root = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid());
+
+	public override void Dispose()
+	{
+		if (Directory.Exists(m_Root)) Directory.Delete(m_Root, true);
+		base.Dispose();
+	}
+
+	/// <summary>Writes the served AdConfig.json under m_Root with each pair of texts replaced, and links its textures.</summary>
+	string Config(params string[] edits)
+	{
+		string ad = Path.Combine(m_Root, "ad"), served = Path.Combine(AppContext.BaseDirectory, "ad"), json = File.ReadAllText(Path.Combine(served, "AdConfig.json"));
+		if (!Directory.Exists(ad)) Directory.CreateSymbolicLink(Path.Combine(Directory.CreateDirectory(ad).FullName, "Texture"), Path.Combine(served, "Texture"));
+		for (int i = 0; i < edits.Length; i += 2) json = json.Replace(edits[i], edits[i + 1]);
+		File.WriteAllText(Path.Combine(ad, "AdConfig.json"), json);
+		return m_Root;
+	}
+
 	static void AdPrefabs()
 	{
 		GameObject item = Host.Prefab(null, () =>
@@ -90,12 +108,7 @@ public class AdTests : GameTest
 	[Fact]
 	public void RandomConfigPicksAtMostMaxNumOtherAppsAndCentresASingleOneInChinese()
 	{
-		string ad = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid(), "ad"), served = Path.Combine(AppContext.BaseDirectory, "ad");
-		Directory.CreateDirectory(ad);
-		Directory.CreateSymbolicLink(Path.Combine(ad, "Texture"), Path.Combine(served, "Texture"));
-		File.WriteAllText(Path.Combine(ad, "AdConfig.json"), File.ReadAllText(Path.Combine(served, "AdConfig.json"))
-			.Replace("\"Type\": 0", "\"Type\": 1").Replace("\"GoogleMaxNum\": 2", "\"GoogleMaxNum\": 1"));
-		using (Serve(Path.GetDirectoryName(ad)))
+		using (Serve(Config("\"Type\": 0", "\"Type\": 1", "\"GoogleMaxNum\": 2", "\"GoogleMaxNum\": 1")))
 		{
 			Host.Language = SystemLanguage.Chinese;
 			Boot.Register(ExportType.GoogleFree);
@@ -115,11 +128,33 @@ public class AdTests : GameTest
 			Assert.False(moveView.GetComponent<UIScrollView>().enabled);
 			Assert.Equal(UIAnchor.Side.Center, moveView.GetComponent<UIAnchor>().side);
 		}
-		Directory.Delete(Path.GetDirectoryName(ad), true);
 	}
 
 	[Fact]
-	public void WithoutNetworkTheTitleDropsTheAdButton()
+	public void ConfigsWithNoOtherAppForTheBuildShowNoButtonAndAnEmptyList()
+	{
+		Boot.Register(ExportType.GoogleFree);
+		AdPrefabs();
+		string[][] configs = {
+			new[] { "\"GoogleList\": [7, 3, 5]", "\"GoogleList\": [7]" },
+			new[] { "\"Type\": 0", "\"Type\": 1", "\"GoogleMaxNum\": 2", "\"GoogleMaxNum\": 0" },
+			new[] { "\"Type\": 0", "\"Type\": 1", "\"market://details?id=app3\"", "\"\"", "\"market://details?id=app5\"", "\"\"" },
+		};
+		foreach (string[] edits in configs)
+			using (Serve(Config(edits)))
+			{
+				Application.LoadLevel("Title");
+				Host.Run(0.5f);
+				AdButton button = Object.FindObjectOfType<AdButton>();
+				Assert.Null(button._Button.GetComponent<UITexture>().mainTexture);
+				Host.Tap(button._Button);
+				Host.Step(3);
+				Assert.Empty(Object.FindObjectOfType<AdView>()._MoveView.GetComponentsInChildren<AdItem>());
+			}
+	}
+
+	[Fact]
+	public void WithoutNetworkOrAConfigTheTitleDropsTheAdButton()
 	{
 		Host.Reachability = NetworkReachability.NotReachable;
 		Boot.Register(ExportType.GoogleFree);
@@ -127,5 +162,12 @@ public class AdTests : GameTest
 		Host.Step(3);
 		Assert.Null(Object.FindObjectOfType<AdButton>());
 		Assert.Equal(-1, Logged("www:"));
+		using (Serve(m_Root))
+		{
+			Application.LoadLevel("Title");
+			Host.Run(0.5f);
+			Assert.True(Logged("www: GET http://us.games.example/ad/AdConfig.json") > 0);
+			Assert.Null(Object.FindObjectOfType<AdButton>());
+		}
 	}
 }

@@ -35,8 +35,8 @@ public class CameraFollow : MonoBehaviour
         float targetX = (m_Target.localPosition.x + this.m_TargetOffset.x) * this.m_TargetScale;
         float targetY = (m_Target.localPosition.y + this.m_TargetOffset.y) * this.m_TargetScale;
    
-        float changedX = Mathf.Lerp(_Transform.localPosition.x, targetX, Time.time * this.m_XSmooth);
-        float changedY = Mathf.Lerp(_Transform.localPosition.y, targetY, Time.time * this.m_YSmooth);
+        float changedX = Mathf.Lerp(_Transform.localPosition.x, targetX, Time.deltaTime * this.m_XSmooth);
+        float changedY = Mathf.Lerp(_Transform.localPosition.y, targetY, Time.deltaTime * this.m_YSmooth);
         if (changedX > m_MaxXAndY.x)
         {
             changedX = m_MaxXAndY.x;

@@ -29,8 +29,8 @@ public class Mask : MonoBehaviour {
 		float x =(m_Target.localPosition.x + m_TargetOffset.x)*m_TargetScale;
 		float y =(m_Target.localPosition.y + m_TargetOffset.y)*m_TargetScale;
 		
-		x = Mathf.Lerp (_Transform.localPosition.x , x , Time.time * m_XSmooth);
-		y = Mathf.Lerp (_Transform.localPosition.y , y , Time.time * m_YSmooth);
+		x = Mathf.Lerp (_Transform.localPosition.x , x , Time.deltaTime * m_XSmooth);
+		y = Mathf.Lerp (_Transform.localPosition.y , y , Time.deltaTime * m_YSmooth);
 
 		if(x > m_MaxXAndY.x){
 			x = m_MaxXAndY.x;

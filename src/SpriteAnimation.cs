@@ -108,8 +108,8 @@ public class SpriteAnimation : MonoBehaviour
                     else if (m_LastFrameType == LastFrameType.FirstFrame)
                         Stop();
 
-                    // Both directions restart at m_StartFrame; playback continues only when
-                    // looping.
+                    // Forward play restarts at m_StartFrame, reverse play below at the last frame;
+                    // playback continues only when looping.
                     _Index = m_StartFrame;
                     _Active = m_Loop;
                 }
@@ -123,7 +123,7 @@ public class SpriteAnimation : MonoBehaviour
                     else if (m_LastFrameType == LastFrameType.FirstFrame)
                         Stop();
 
-                    _Index = m_StartFrame;
+                    _Index = _SpriteNames.Count - 1;
                     _Active = m_Loop;
                 }
             }
@@ -164,8 +164,8 @@ public class SpriteAnimation : MonoBehaviour
             _SpriteNames.Sort();
         }
 
-        // Timings are generated only when none are set.
-        if (m_FixedDeltas.Length == 0)
+        // Timings are generated when fewer are set than there are frames.
+        if (m_FixedDeltas.Length < _SpriteNames.Count)
             FixDeltas();
     }
 

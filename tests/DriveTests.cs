@@ -147,10 +147,11 @@ internal static class E
 		Host.FingerDown(0, at);
 	}
 
-	/// <summary>Pulls the lever of Complete down and waits for the plot to hand the train back.</summary>
-	public static void Pull()
+	/// <summary>Drags the lever of Complete down by dy, lets it go and waits for the plot to hand the train back.</summary>
+	public static void Pull(float dy = -300)
 	{
-		Host.Send(Ms.m_Complete.m_Pull, "OnDrag", new Vector2(0, -300));
+		Host.Send(Ms.m_Complete.m_Pull, "OnDrag", new Vector2(0, dy));
+		Host.Send(Ms.m_Complete.m_Pull, "OnDragEnd");
 		Host.Run(3.1f);
 	}
 }
@@ -188,7 +189,10 @@ public class DriveTests : GameTest
 		Assert.InRange(train.m_Speed, 0.1f, 1.5f);
 		Assert.Equal(8, train.m_Smokes[0].emissionRate);
 		Assert.Equal(1.4f - 0.3f * train.m_Speed, engine.pitch, 4);
-		Assert.InRange(cam.localPosition.x - E.Head.localPosition.x / 2, -8, 8);
+		float camX = cam.localPosition.x, gap = E.Head.localPosition.x / 2 - camX;
+		Host.Step();
+		Assert.True(gap > 50);
+		Assert.Equal(camX + gap * 0.02f, cam.localPosition.x, 3);
 
 		Assert.True(train.m_Speed > 0.5f && train.m_Force > 20000);
 		x = E.Head.position.x;

@@ -27,9 +27,9 @@ public class PropTests : GameTest
 		E.Register(ExportType.GooglePaid, pages =>
 		{
 			GameObject p = pages[0];
-			Balloon balloon = E.Anim<Balloon>("Balloon", p, 0);
+			Balloon balloon = E.Anim<Balloon>("Balloon", p, 0, "b");
 			balloon.Child = Boot.Make("String", balloon.gameObject);
-			balloon.ActionName = "b";
+			balloon.ActionName = "c";
 			E.Anim<SpriteAnimation>("Chair", p, 0).gameObject.AddComponent<Chair>();
 			E.Anim<ClickPlay>("Door", p, 0).m_AudioName = "door";
 			E.Anim<SpriteAnimation>("Deer", p, 0).gameObject.AddComponent<Deer>();
@@ -70,11 +70,13 @@ public class PropTests : GameTest
 		Assert.True(man.m_Body.activeSelf && !man.GetComponent<UISprite>().enabled);
 		Assert.Equal(0.5f, man.GetComponent<AudioSource>().volume);
 		Balloon balloon = Find<Balloon>();
-		Assert.Equal("b0", balloon.GetComponent<UISprite>().spriteName);
+		Assert.Equal("c0", balloon.GetComponent<UISprite>().spriteName);
 		Assert.False(balloon.Child.activeSelf);
 		Rabbit rabbit = Find<Rabbit>();
 		float x = rabbit.transform.position.x;
-		Host.Run(1.1f);
+		string frames = "";
+		for (int i = 0; i < 55; i++, Host.Step()) frames += Find<Chair>().GetComponent<UISprite>().spriteName;
+		Assert.Contains("f0f2", frames);
 		Assert.False(balloon);
 		Assert.True(rabbit.m_Run.m_IsPlaying);
 		Assert.NotEqual(x, rabbit.transform.position.x);
@@ -156,7 +158,7 @@ public class PropTests : GameTest
 		Assert.Equal(3, sounds.Count(s => s == "sound: ball on Ball"));
 		Assert.Equal(-25 * E.Px, driver.position.x - E.Head.position.x + E.Head.rigidbody2D.velocity.x * 0.02f, 4);
 		Assert.True(Find<CloudFlow>().transform.localPosition.x < 0 && Find<Shadows>().m_Pages[0].localPosition.x < 0);
-		Assert.Equal(Camera.main.transform.localPosition.x, Find<Mask>().transform.localPosition.x);
+		Assert.InRange(Camera.main.transform.localPosition.x - Find<Mask>().transform.localPosition.x, 1, 100);
 	}
 
 	[Fact]

@@ -16,7 +16,7 @@ public class Complete : MonoBehaviour {
 
 	private float _Diatance;
 
-	private float MoveRatio = 768f / Screen.height;
+	private float MoveRatio;
 
 	private float _EndWaitTime = 2F;
 
@@ -29,6 +29,7 @@ public class Complete : MonoBehaviour {
 
 	void Start()
 	{
+		MoveRatio = 768f / Screen.height;
 		_Transform = m_Pull.transform;
 		_TempPos = Vector3.zero;
 		_Animator = m_Pull.GetComponent<Animator>();
@@ -76,6 +77,7 @@ public class Complete : MonoBehaviour {
 		UIEventListener.Get(m_Pull).onDragEnd = (GameObject go ) => {
 			if(_Diatance<0.5f*_MaxDistance)
 			{
+				_Diatance = 0;
 				App.Mgr.MgrAudio.Play(this.gameObject,"train-steam",false,1);
 				TweenPosition.Begin(go,0.5f,new Vector3(_Transform.localPosition.x,-400));
 				Rock(_RockDisappear);

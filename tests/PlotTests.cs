@@ -41,10 +41,10 @@ public class PlotTests : GameTest
 		Assert.False(Camera.main.GetComponent<CameraFollow>().enabled);
 	}
 
-	static void HandedBack()
+	static void HandedBack(float pull = -300)
 	{
 		Assert.Equal("Appear", E.Ms.m_Complete.m_Pull.GetComponent<Animator>().played.Last());
-		E.Pull();
+		E.Pull(pull);
 		Assert.Equal(ExpTrain.State.InPlayerControl, E.Train.m_State);
 		Assert.Equal(1, Camera.main.orthographicSize);
 		Assert.True(Camera.main.GetComponent<CameraFollow>().enabled);
@@ -160,7 +160,7 @@ public class PlotTests : GameTest
 			Assert.Equal(moves[i], i % 2 == 0 ? crane.Box.GetComponent<UISprite>().height : crane.Hinger.transform.localPosition.x);
 		}
 		Assert.Equal(4, Host.Log.Count(l => l == "sound: crane_forest on Crane"));
-		HandedBack();
+		HandedBack(-150);
 
 		Host.Send(dock.BoxBody, "OnPress", true);
 		Host.Run(2.05f);
@@ -173,6 +173,8 @@ public class PlotTests : GameTest
 		Host.Run(4);
 		Assert.Same(dock.Box.transform, dock.BoxBody.transform.parent);
 		Assert.Equal(new[] { false, true, true, true }, dock.IdleBoxes.Select(b => b.activeSelf));
+		E.Pull(-10);
+		Assert.Equal(ExpTrain.State.InSystemControl, E.Train.m_State);
 		HandedBack();
 	}
 

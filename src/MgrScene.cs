@@ -30,7 +30,7 @@ public class MgrScene : MonoBehaviour {
 	
 	protected virtual void OnLevelWasLoaded (int level)
 	{
-		if( m_Atlases.Length > 0 &&  App.Mgr.EnableBundle)
+		if(App.Mgr.EnableBundle)
 			StartCoroutine(IE_InitScene());
 	}
 	

@@ -58,6 +58,20 @@ public class BundleTests : GameTest
 	}
 
 	[Fact]
+	public void ASceneWithNoAtlasesStartsItsScriptsAndEndsTheLoading()
+	{
+		Boot.AppPrefab(ExportType.GoogleFree).EnableBundle = true;
+		Boot.Clips("train_select_loop");
+		Scenes.Loading();
+		Host.Scene("SelectTrain", () => Boot.Make("MS_SelectTrain", null, typeof(MS_SelectTrain)));
+		App.Mgr.MgrData.m_LoadingLevelName = "SelectTrain";
+		Application.LoadLevel("Loading");
+		Host.Run(1);
+		Assert.True(Logged("sound: train_select_loop") > 0);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<MgrLoading>());
+	}
+
+	[Fact]
 	public void WithoutBundlesNothingLoadsAndTheScriptsStartAtOnce()
 	{
 		LoadSelectTrain(false);

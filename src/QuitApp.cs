@@ -6,7 +6,7 @@ public class QuitApp : MonoBehaviour {
   private BackType _BackType = BackType.Title;
 
   private void Update() {
-    if (Input.GetKey(KeyCode.Escape)) {
+    if (Input.GetKeyDown(KeyCode.Escape)) {
       if (_BackType == BackType.Quit) {
         Application.Quit();
       } else {

@@ -61,7 +61,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static bool GetKey(KeyCode key) { return Engine.Keys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return Engine.KeysDown.Contains(key); }
 	}
 
 	public static class PlayerPrefs

@@ -30,7 +30,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		internal static readonly List<string> SceneOrder = new List<string>();
 		internal static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
-		internal static readonly HashSet<KeyCode> Keys = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> Keys = new HashSet<KeyCode>(), KeysDown = new HashSet<KeyCode>();
 		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
 
 		internal static double Time, FixedTime;
@@ -70,7 +70,7 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components) c.m_Destroyed = true;
 			}
 			Objects.Clear(); Pending.Clear(); StartQueue.Clear(); Routines.Clear(); Invokes.Clear(); Doomed.Clear();
-			Loads.Clear(); Posted.Clear(); Lines.Clear(); Scenes.Clear(); SceneOrder.Clear(); Assets.Clear(); Keys.Clear();
+			Loads.Clear(); Posted.Clear(); Lines.Clear(); Scenes.Clear(); SceneOrder.Clear(); Assets.Clear(); Keys.Clear(); KeysDown.Clear();
 			Time = FixedTime = 0; DeltaTime = 0; FrameCount = BuildDepth = 0; InFixed = AssetMode = false; LoadedLevel = "";
 			Physics2D.Reset();
 			FingerGestures.Clear();
@@ -339,6 +339,7 @@ namespace UnityEngine
 			}
 			Each("LateUpdate");
 			Each("OnGUI");
+			KeysDown.Clear();
 			Pump(true);
 			foreach (KeyValuePair<Object, double> doom in Doomed.ToArray())
 			{

@@ -100,7 +100,8 @@ namespace UnityEngine
 
 		public static void Key(KeyCode key, bool down)
 		{
-			if (down) Engine.Keys.Add(key); else Engine.Keys.Remove(key);
+			if (!down) Engine.Keys.Remove(key);
+			else if (Engine.Keys.Add(key)) Engine.KeysDown.Add(key);
 		}
 
 		public static void FingerDown(int index, Vector2 position) { FingerGestures.Down(index, position); }

@@ -20,8 +20,8 @@ public class DropWater : MonoBehaviour
     {
         if (other.gameObject.tag == "ExpTrain" && _PS.isStopped && Mathf.Abs(_ExpTrain.m_Speed) > 0.3f)
         {
-            _PS.startSpeed = 0.5f + 0.25f * Mathf.Abs(_ExpTrain.m_Speed - 0.3f);
-            _PS.emissionRate = 5 + 30f * Mathf.Abs(_ExpTrain.m_Speed - 0.3f);
+            _PS.startSpeed = 0.5f + 0.25f * (Mathf.Abs(_ExpTrain.m_Speed) - 0.3f);
+            _PS.emissionRate = 5 + 30f * (Mathf.Abs(_ExpTrain.m_Speed) - 0.3f);
 			App.Mgr.MgrAudio.Play(gameObject, m_AudioName).time = m_Delay;
 
             _PS.Play();

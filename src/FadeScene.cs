@@ -28,6 +28,7 @@ public class FadeScene : MonoBehaviour
         _Color = Color.white;
         _Color.a = startA;
         _Dir = dir;
+        Destroy(_Tex);
         _Tex = new Texture2D(1,1);
         _Tex.SetPixel(0, 0, Color.white);
         _Tex.Apply();

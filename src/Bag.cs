@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Sideways-dragged tray; m_Items and m_DesignTain.m_Coachs both need at least six entries.
+/// Sideways-dragged tray; m_Items and m_DesignTrain.m_Coachs both need at least six entries.
 /// </summary>
 public class Bag : DragItem
 {
@@ -17,14 +17,14 @@ public class Bag : DragItem
     /// </summary>
     public Item[] m_Items;
 
-    private DesignTrain m_DesignTain;
+    private DesignTrain m_DesignTrain;
 
     private float _MaxOffset;
 
     // Use this for initialization
     void Start()
     {
-        m_DesignTain = (App.Mgr.MgrScene as MS_Design).m_DesignTrain;
+        m_DesignTrain = (App.Mgr.MgrScene as MS_Design).m_DesignTrain;
 
         Init();
     }
@@ -38,7 +38,7 @@ public class Bag : DragItem
         for (int i = 0; i < 6; i++)
         {
             // Slot i gets coach prefab i, with id and tray number both i.
-            GameObject go = Instantiate(m_DesignTain.m_Coachs[i]) as GameObject;
+            GameObject go = Instantiate(m_DesignTrain.m_Coachs[i]) as GameObject;
             Coach coa = go.GetComponent<Coach>();
             coa.m_ID = i;
             coa.transform.parent = m_Items[i].m_Transform;

@@ -14,7 +14,7 @@ public class Complete : MonoBehaviour {
 	private Transform _Transform;
 	private Animator _Animator;
 
-	private float _Diatance;
+	private float _Distance;
 
 	private float MoveRatio;
 
@@ -54,10 +54,10 @@ public class Complete : MonoBehaviour {
 				return;
 			}
 			_TempPos.x = _Transform.localPosition.x;
-			_Diatance += delta.y*2;
-			if(_Diatance<_MaxDistance)
+			_Distance += delta.y*2;
+			if(_Distance<_MaxDistance)
 			{
-				_Diatance = 0;
+				_Distance = 0;
 				App.Mgr.MgrAudio.Play(this.gameObject,"train-steam",false,1);
 				TweenPosition.Begin(go,0.5f,new Vector3(_Transform.localPosition.x, -400));
 				Rock(_RockDisappear);
@@ -75,9 +75,9 @@ public class Complete : MonoBehaviour {
 		};
 		
 		UIEventListener.Get(m_Pull).onDragEnd = (GameObject go ) => {
-			if(_Diatance<0.5f*_MaxDistance)
+			if(_Distance<0.5f*_MaxDistance)
 			{
-				_Diatance = 0;
+				_Distance = 0;
 				App.Mgr.MgrAudio.Play(this.gameObject,"train-steam",false,1);
 				TweenPosition.Begin(go,0.5f,new Vector3(_Transform.localPosition.x,-400));
 				Rock(_RockDisappear);
@@ -91,7 +91,7 @@ public class Complete : MonoBehaviour {
 			}
 			else
 			{
-				_Diatance = 0;
+				_Distance = 0;
 				App.Mgr.MgrAudio.Play(this.gameObject,"slide-whistle-up",false,1);
 				TweenPosition.Begin(go,0.5f,
 					new Vector3(_Transform.localPosition.x, -400));

@@ -22,7 +22,7 @@ public class ExpTrain : MonoBehaviour
 	[HideInInspector]
 	public DriveState m_DriveState = DriveState.Inertia;
 	
-	private Rigidbody2D _HeadRigibody2D;
+	private Rigidbody2D _HeadRigidbody2D;
 	private int _SubSpeed = 200000;
 	private float _ResponseTempTime;
 	private Transform _TouchCompare;
@@ -32,7 +32,7 @@ public class ExpTrain : MonoBehaviour
 
 	private void Start()
 	{
-		_HeadRigibody2D = m_Parts.m_Head.rigidbody2D;
+		_HeadRigidbody2D = m_Parts.m_Head.rigidbody2D;
 		_TouchCompare = m_Parts.m_Hinge0.transform;
 		_BodyDistance = m_Parts.m_Head.transform.localPosition.x - m_Parts.m_Coach2.transform.localPosition.x;
 		InitParticle();
@@ -196,7 +196,7 @@ public class ExpTrain : MonoBehaviour
 				m_MaxForce = 200000f;
 				_SubSpeed = 50000;
 				m_Force = Mathf.MoveTowards(m_Force, m_MaxForce, Time.fixedDeltaTime * 50000f);
-				m_Speed = _HeadRigibody2D.velocity.x;
+				m_Speed = _HeadRigidbody2D.velocity.x;
 				break;
 			case DriveState.Brake:
 				if (m_Force > 20000f) {
@@ -205,7 +205,7 @@ public class ExpTrain : MonoBehaviour
 				}
 				_SubSpeed = 300000;
 				m_Force = Mathf.MoveTowards(m_Force, 0f, Time.fixedDeltaTime * _SubSpeed);
-				m_Speed = _HeadRigibody2D.velocity.x;
+				m_Speed = _HeadRigidbody2D.velocity.x;
 				if (m_Speed < 0.5f) {
 					m_Parts.m_Head.rigidbody2D.isKinematic = true;
 				}
@@ -215,23 +215,23 @@ public class ExpTrain : MonoBehaviour
 				break;
 			case DriveState.Inertia:
 				m_Force = Mathf.MoveTowards(m_Force, 0f, Time.fixedDeltaTime * _SubSpeed);
-				m_Speed = _HeadRigibody2D.velocity.x;
+				m_Speed = _HeadRigidbody2D.velocity.x;
 				break;
 			}
-			Vector2 vec = new Vector2(m_Force - _HeadRigibody2D.velocity.y * 150000f, 0f) * m_SpeedRate;
-			_HeadRigibody2D.AddRelativeForce(vec);
+			Vector2 vec = new Vector2(m_Force - _HeadRigidbody2D.velocity.y * 150000f, 0f) * m_SpeedRate;
+			_HeadRigidbody2D.AddRelativeForce(vec);
 		}
 		else if (m_State == State.LostControl)
 		{
 			m_Force = Mathf.MoveTowards(m_Force, 0f, Time.fixedDeltaTime * _SubSpeed);
-			m_Speed = _HeadRigibody2D.velocity.x;
-			Vector2 vec = new Vector2(m_Force - _HeadRigibody2D.velocity.y * 150000f, 0f) * m_SpeedRate;
-			_HeadRigibody2D.AddRelativeForce(vec);
+			m_Speed = _HeadRigidbody2D.velocity.x;
+			Vector2 vec = new Vector2(m_Force - _HeadRigidbody2D.velocity.y * 150000f, 0f) * m_SpeedRate;
+			_HeadRigidbody2D.AddRelativeForce(vec);
 		}
 		else if (m_State == State.InSystemControl)
 		{
 			m_Speed = Mathf.MoveTowards(m_Speed, 0, Time.fixedDeltaTime);
-			_HeadRigibody2D.velocity = new Vector2(m_Speed, _HeadRigibody2D.velocity.y);
+			_HeadRigidbody2D.velocity = new Vector2(m_Speed, _HeadRigidbody2D.velocity.y);
 		}
 	}
 

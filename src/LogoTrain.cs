@@ -18,11 +18,11 @@ public class LogoTrain : MonoBehaviour {
 	public float m_Speed;
 	public SpriteAnimation m_Anim;
 
-	private Rigidbody2D _HeadRigibody2D;
+	private Rigidbody2D _HeadRigidbody2D;
 	private bool _IsStop;
 
 	void Start(){
-		_HeadRigibody2D = m_Parts.m_Head.rigidbody2D;
+		_HeadRigidbody2D = m_Parts.m_Head.rigidbody2D;
 		m_Speed = -0.7f;
 	}
 
@@ -42,7 +42,7 @@ public class LogoTrain : MonoBehaviour {
 					m_Particle.Play();
 			}
 		}
-		_HeadRigibody2D.velocity = new Vector2(m_Speed + _HeadRigibody2D.velocity.y*0.2f,_HeadRigibody2D.velocity.y);
+		_HeadRigidbody2D.velocity = new Vector2(m_Speed + _HeadRigidbody2D.velocity.y*0.2f,_HeadRigidbody2D.velocity.y);
 	}
 
 	public void Stop()

@@ -6,7 +6,7 @@ public class Rabbit : MonoBehaviour
 	public SpriteAnimation m_Crouch;
 	public SpriteAnimation m_Run;
 
-	private float __IntervalTime = 8.0f;
+	private float _IntervalTime = 8.0f;
 	private float _TempTime;
 
 	private Transform _Transform;
@@ -25,7 +25,7 @@ public class Rabbit : MonoBehaviour
 	void Update()
 	{
 		_TempTime += Time.deltaTime;
-		if (_TempTime > __IntervalTime) {
+		if (_TempTime > _IntervalTime) {
 			_TempTime = 0;
 			m_Run.Stop();
 			m_Crouch.Stop();

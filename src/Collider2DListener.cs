@@ -7,19 +7,19 @@ public class Collider2DListener : MonoBehaviour
     /// Called when this object receives OnCollisionEnter2D.
     /// </summary>
 
-    public Collider2DDelegate ColliderEnter2DLintener;
+    public Collider2DDelegate ColliderEnter2DListener;
 
     /// <summary>
     /// Called when this object receives OnCollisionStay2D.
     /// </summary>
 
-    public Collider2DDelegate ColliderStay2DLintener;
+    public Collider2DDelegate ColliderStay2DListener;
 
     /// <summary>
     /// Called when this object receives OnCollisionExit2D.
     /// </summary>
 
-    public Collider2DDelegate ColliderExit2DLintener;
+    public Collider2DDelegate ColliderExit2DListener;
 
     /// <summary>
     /// Called when this object receives OnTriggerEnter2D.
@@ -46,19 +46,19 @@ public class Collider2DListener : MonoBehaviour
     /// <summary>
     /// Sent when an incoming collider makes contact with this object's collider (2D physics only).
     /// </summary>
-    void OnCollisionEnter2D(Collision2D other) { if (ColliderEnter2DLintener != null) ColliderEnter2DLintener(gameObject, other); }
+    void OnCollisionEnter2D(Collision2D other) { if (ColliderEnter2DListener != null) ColliderEnter2DListener(gameObject, other); }
 
     /// <summary>
     /// Sent each frame where a collider on another object is touching this object's collider (2D physics only).
     /// </summary>
 
-    void OnCollisionStay2D(Collision2D other) { if (ColliderStay2DLintener != null) ColliderStay2DLintener(gameObject, other); }
+    void OnCollisionStay2D(Collision2D other) { if (ColliderStay2DListener != null) ColliderStay2DListener(gameObject, other); }
 
 
     /// <summary>
     /// Sent when a collider on another object stops touching this object's collider (2D physics only).
     /// </summary>
-    void OnCollisionExit2D(Collision2D other) { if (ColliderExit2DLintener != null) ColliderExit2DLintener(gameObject, other); }
+    void OnCollisionExit2D(Collision2D other) { if (ColliderExit2DListener != null) ColliderExit2DListener(gameObject, other); }
 
     /// <summary>
     /// Sent when another object enters a trigger collider attached to this object (2D physics only).

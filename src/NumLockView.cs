@@ -47,18 +47,18 @@ public class NumLockView : MonoBehaviour {
 		int n1 = Random.Range(10, 21);
 		int n2 = Random.Range(1, 11);
 		int trueAns = n1 + n2;
-		int errAnsHelf = RandomExcept(-5, 6, 0);
-		int errAnsHelf2 = trueAns + errAnsHelf;
-		int errAnssHelf3 = trueAns + RandomExcept(-5, 6, 0, errAnsHelf);
+		int errOffset = RandomExcept(-5, 6, 0);
+		int errAns1 = trueAns + errOffset;
+		int errAns2 = trueAns + RandomExcept(-5, 6, 0, errOffset);
 		m_TrueAnsID = Random.Range(0, 3);
-		int ohterErrAnsID = RandomExcept(0, 3, m_TrueAnsID);
-		int ohterErrAnsID2 = _AnsNums.Length - m_TrueAnsID - ohterErrAnsID;
+		int errAnsID1 = RandomExcept(0, 3, m_TrueAnsID);
+		int errAnsID2 = _AnsNums.Length - m_TrueAnsID - errAnsID1;
 
 		_AddNum1.text = n1.ToString();
 		_AddNum2.text = n2.ToString();
 		_AnsNums[m_TrueAnsID].text = trueAns.ToString();
-		_AnsNums[ohterErrAnsID].text = errAnsHelf2.ToString();
-		_AnsNums[ohterErrAnsID2].text = errAnssHelf3.ToString();
+		_AnsNums[errAnsID1].text = errAns1.ToString();
+		_AnsNums[errAnsID2].text = errAns2.ToString();
 	}
 
 	private void OnAnsPress(GameObject go, bool isDown) {

@@ -155,8 +155,7 @@ public class AdButton : MonoBehaviour {
     UIEventListener.Get(_Button).onClick = null;
     App.Mgr.MgrAudio.Play(gameObject, "button_press", false, 1f);
     if (Application.internetReachability != NetworkReachability.NotReachable) {
-      Object origin = Resources.Load("Ad/AdView");
-      Instantiate(origin as GameObject);
+      Instantiate(Resources.Load("Ad/AdView"));
     }
     StartCoroutine(IE_UnlockClick());
   }

@@ -34,8 +34,7 @@ public class Bridge2 : MonoBehaviour
 			TweenRotation.Begin(m_Root, dur, m_EndQua);
 			_ExpTrain.InitBodyDistance();
 			App.Mgr.MgrTool.YieldMethod(() => {
-				var a = App.Mgr.MgrAudio.Play(gameObject, "bridge_down", false, 1.0f);
-				a.volume = 2;
+				App.Mgr.MgrAudio.Play(gameObject, "bridge_down", false, 1.0f).volume = 2;
 			}, dur - 0.15f);
 			App.Mgr.MgrTool.YieldMethod(() => {
 				m_State = State.End;

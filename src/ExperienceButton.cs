@@ -75,8 +75,7 @@ public class ExperienceButton : MonoBehaviour {
 			App.Mgr.MgrData.m_LoadingLevelName = m_Experence.ToString();
 			App.Mgr.MgrScene.LoadLevel("Loading",1);
 			
-			ExperienceButton[] _Buttons = FindObjectsOfType<ExperienceButton>();
-			foreach(var button in _Buttons)
+			foreach(var button in FindObjectsOfType<ExperienceButton>())
 			{
 				UIEventListener.Get(button.m_Button).onPress = null;
 			}

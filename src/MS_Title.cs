@@ -95,10 +95,9 @@ public class MS_Title : MgrScene {
 	{
 		if(from == m_Builder.Length)
 			return;
-		float _Duration = 0.2f;
 		App.Mgr.MgrTool.YieldMethod(()=>{
 							m_Builder[from].SetActive(true);
 							BuilderAppear(++from);
-						},_Duration);
+						},0.2f);
 	}
 }

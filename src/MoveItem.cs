@@ -21,8 +21,7 @@ public class MoveItem : MonoBehaviour {
 	
 	void BeginMove(float speed)
 	{
-		TweenPosition _TweenPosition = TweenPosition.Begin(gameObject,2,new Vector3(_Transform.localPosition.x+1000*speed,_Transform.localPosition.y,0));
-		_TweenPosition.method = UITweener.Method.EaseIn;
+		TweenPosition.Begin(gameObject,2,new Vector3(_Transform.localPosition.x+1000*speed,_Transform.localPosition.y,0)).method = UITweener.Method.EaseIn;
 		App.Mgr.MgrTool.YieldMethod(()=>{
 			_CanMove = true;
 			_Speed = speed;

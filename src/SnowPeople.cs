@@ -19,8 +19,7 @@ public class SnowPeople : MonoBehaviour {
             if(_CanPlay)
             {
                 _CanPlay = false;
-                AudioSource audio= App.Mgr.MgrAudio.Play(gameObject, "snowball_hit", false);
-                audio.volume = 0.5f;
+                App.Mgr.MgrAudio.Play(gameObject, "snowball_hit", false).volume = 0.5f;
                 m_Body.SetActive(true);
                 m_Head.SetActive(true);
                 m_Mid.SetActive(true);

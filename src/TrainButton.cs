@@ -38,8 +38,7 @@ public class TrainButton : MonoBehaviour {
 			App.Mgr.MgrData.m_LoadingLevelName = m_TrainType.ToString();
 			App.Mgr.MgrScene.LoadLevel("Loading",3);
 			
-			TrainButton[] _Buttons = FindObjectsOfType<TrainButton>();
-			foreach(var button in _Buttons)
+			foreach(var button in FindObjectsOfType<TrainButton>())
 			{
 				UIEventListener.Get(button.m_Train).onPress = null;
 			}

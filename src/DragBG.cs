@@ -20,7 +20,7 @@ public class DragBG : MonoBehaviour
 
         _DesignTrain = ((MS_Design)App.Mgr.MgrScene).m_DesignTrain.transform;
 
-        _MaxOffset = (collider2D as BoxCollider2D).size.x * 0.5f - Screen.width * (768f / Screen.height) * 0.5f - 5;
+        _MaxOffset = (collider2D as BoxCollider2D).size.x * 0.5f - Screen.width * MoveRatio * 0.5f - 5;
 
         OnDrag(new Vector2(-200, 0));
     }

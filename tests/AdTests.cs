@@ -1,4 +1,4 @@
-// Job 17: the Title's ad button and the ad list, read from the ad server stand-in.
+// The Title's ad button and the ad list, read from the ad server stand-in.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 1, 2, 3 and 5: boot, splash, logo and the scene change through Loading.
+// Boot, splash, logo and the scene change through Loading.
 using System.Linq;
 using UnityEngine;
 using Xunit;

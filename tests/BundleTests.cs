@@ -1,4 +1,4 @@
-// Job 6: a scene's atlases get their textures from the bundles under StreamingAssets/Scenes, then
+// A scene's atlases get their textures from the bundles under StreamingAssets/Scenes, then
 // Event_InitAtlas starts the scripts that wait for it.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 10 (drive), and the experience scene and train prefab that the plot and prop tests share.
+// Driving, and the experience scene and train prefab that the plot and prop tests share.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 4, 7, 8 and 9: from Title through SelectTrain and a design scene to an experience scene.
+// From Title through SelectTrain and a design scene to an experience scene.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 11: the plots on the experience scene of DriveTests.cs.
+// The plots on the experience scene of DriveTests.cs.
 using System.Linq;
 using UnityEngine;
 using Xunit;

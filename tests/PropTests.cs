@@ -1,4 +1,4 @@
-// Job 12: props and scenery on the experience scene of DriveTests.cs.
+// Props and scenery on the experience scene of DriveTests.cs.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 19 and 20: keyed bone rotation and scale through the project's Spine timelines, and the
+// Keyed bone rotation and scale through the project's Spine timelines, and the
 // viewport camera.
 using Spine;
 using UnityEngine;

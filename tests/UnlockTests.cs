@@ -1,4 +1,4 @@
-// Jobs 13, 14, 15, 16 and 18: the unlock screen, purchase results, the number lock, the rate prompt,
+// The unlock screen, purchase results, the number lock, the rate prompt,
 // the back key and home.
 using System;
 using System.Linq;

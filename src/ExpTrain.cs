@@ -117,11 +117,11 @@ public class ExpTrain : MonoBehaviour
 				_DriveAudio.pitch = 0.95f;
 			}
 			ParticleSystem.Particle[] ps = new ParticleSystem.Particle[m_Smokes[i].particleCount];
-			int q = m_Smokes[i].GetParticles(ps);
-			for (int j = 0; j < q; ++j) {
+			int count = m_Smokes[i].GetParticles(ps);
+			for (int j = 0; j < count; ++j) {
 				ps[j].velocity = new Vector3(-m_Speed * 0.8f * (ps[j].startLifetime - ps[j].lifetime), ps[j].velocity.y, ps[j].velocity.z);
 			}
-			m_Smokes[i].SetParticles(ps, q);
+			m_Smokes[i].SetParticles(ps, count);
 		}
 	}
 
